@@ -94,6 +94,12 @@ public class OBMENOReadXML : OBMENOMoreGames
     public static string NATexture4url;
     public static string NAlink4url;
     #endregion
+
+    void Start()
+    {
+        GetAdDetails();
+        StartCoroutine(LoadXMLData());
+    }
     
     public IEnumerator LoadXMLData()
     {
