@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using System.Collections;
+using System.Globalization;
 using System.Xml;
 
 /// <summary>
@@ -144,6 +145,7 @@ public class OBMENOReadXML : OBMENOMoreGames
         {
             // With no network, MainMenu is requested right away, with no ad and no delay.
             Application.LoadLevel("MainMenu");
+            yield break;
         }
         readDataToVariables();
     }
@@ -204,9 +206,9 @@ public class OBMENOReadXML : OBMENOMoreGames
         if (xmlDoc.SelectNodes("gameconfigs/AdDelay").Count > 0)
         {
             string time = xmlDoc.SelectNodes("gameconfigs/AdDelay")[0].Attributes.GetNamedItem("seconds").Value;
-            // float.Parse uses the device's current culture, so "1.5" can fail or misread where
-            // the decimal separator is a comma.
-            AdIDs.AdDelayTime = float.Parse(time);
+            // Parsed with the invariant culture, so "1.5" reads as 1.5 whatever the device's
+            // decimal separator.
+            AdIDs.AdDelayTime = float.Parse(time, CultureInfo.InvariantCulture);
         }
 
         // Popup data is read before the menu-ad decision, so icon downloads start whether or not
@@ -259,7 +261,7 @@ public class OBMENOReadXML : OBMENOMoreGames
 
         // Each save coroutine sets the shared static URLs before its first yield. The three start
         // in order menu, complete, fail, so once this method returns the statics hold the
-        // level-fail values. The only exception is link6url, which just the menu coroutine sets.
+        // level-fail values.
         StartCoroutine(saveMenuTextures());
 
         // The level-complete popup reads the menupopup node, so its links and icons match the menu
@@ -400,7 +402,7 @@ public class OBMENOReadXML : OBMENOMoreGames
 
     }
     /// <summary>
-    /// Same as saveMenuTextures for the level-complete popup, but link6url is not set here.
+    /// Same as saveMenuTextures for the level-complete popup.
     /// </summary>
     public IEnumerator saveLevelCompleteTextures()
     {
@@ -420,6 +422,7 @@ public class OBMENOReadXML : OBMENOMoreGames
         link5url = LevelCompletePopup.ThirdIconURL;
 
         Texture6url = LevelCompletePopup.thirdIcon1TextureURL;
+        link6url = LevelCompletePopup.ThirdIcon1URL;
 
         NAtexture1url = LevelCompletePopup.naimg1;
         NAlink1url = LevelCompletePopup.nalinkto1;
@@ -494,6 +497,7 @@ public class OBMENOReadXML : OBMENOMoreGames
         link5url = LevelFailPopup.ThirdIconURL;
 
         Texture6url = LevelFailPopup.thirdIcon1TextureURL;
+        link6url = LevelFailPopup.ThirdIcon1URL;
 
 
         NAtexture1url = LevelFailPopup.naimg1;
