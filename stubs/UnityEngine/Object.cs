@@ -79,7 +79,7 @@ namespace UnityEngine
         public void SendMessage(string methodName)
         {
             foreach (Component component in components.ToArray())
-                component.GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null)?.Invoke(component, null);
+                component.CallMethod(methodName);
         }
 
         public static GameObject Find(string name)
@@ -92,6 +92,12 @@ namespace UnityEngine
     {
         public GameObject gameObject { get; internal set; }
         public Transform transform { get { return gameObject.transform; } }
+
+        /// <summary>Calls the named method, with no arguments, if this component has it.</summary>
+        internal void CallMethod(string methodName)
+        {
+            GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null)?.Invoke(this, null);
+        }
     }
 
     public class Transform : Component

@@ -67,7 +67,7 @@ namespace UnityEngine
                 behaviour.started = true;
                 try
                 {
-                    behaviour.GetType().GetMethod("Start", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null)?.Invoke(behaviour, null);
+                    behaviour.CallMethod("Start");
                 }
                 catch (TargetInvocationException e)
                 {
