@@ -136,16 +136,17 @@ public class OBMENOReadXML : OBMENOMoreGames
                 }
                 else
                 {
-                    // Last fallback: the bundled Resources file, used only when both URLs fail.
+                    // Last fallback: the bundled Resources file, used when both URLs fail.
                     LoadLocalXML();
                 }
             }
         }
         else
         {
-            // With no network, MainMenu is requested right away, with no ad and no delay.
+            // With no network, the bundled file is read and MainMenu is requested right away, with
+            // no ad and no delay.
+            LoadLocalXML();
             Application.LoadLevel("MainMenu");
-            yield break;
         }
         readDataToVariables();
     }
@@ -636,9 +637,9 @@ public class OBMENOReadXML : OBMENOMoreGames
 		{
 			BribeviaDebug.LogError("Bribevia XML reading error please check resources xml file name with the name you have given " + xmlex.Message);
 		}
-		catch (Exception)
+		catch (Exception ex)
 		{
-			Debug.Log("Exception ");
+			Debug.Log("Exception " + ex.Message);
 		}
 	}
 	
@@ -774,6 +775,7 @@ public class OBMENOReadXML : OBMENOMoreGames
 		AdIDs.IsPortraitGame = bool.Parse(x.SelectNodes("adsetup/IsPortraitGame")[0].InnerText);
 		AdIDs.NextLevel = x.SelectNodes("adsetup/NextLevel")[0].InnerText;
 		AdIDs.NextLevelLoadTime = float.Parse(x.SelectNodes("adsetup/LevelLoadTime")[0].InnerText);
+		AdIDs.AdDelayTime = float.Parse(x.SelectNodes("adsetup/AdDelayTime")[0].InnerText);
 		AdIDs.ClientID = x.SelectNodes("adsetup/ClientID")[0].InnerText;
 		AdIDs.LeaderBoardID = x.SelectNodes("adsetup/LeaderBoardID")[0].InnerText;
 		AdIDs.GameUrl = x.SelectNodes("adsetup/MarketLink")[0].InnerText;

@@ -134,13 +134,14 @@ public class SplashSceneTests : IDisposable
     }
 
     [Fact]
-    public void OfflineGoesToMainMenuAtOnceWithoutReadingConfig()
+    public void OfflineReadsTheBundledFileAndGoesToMainMenuAtOnce()
     {
         Application.internetReachability = NetworkReachability.NotReachable;
+        served["primary.xml"] = Config(("g1", "st", "0_primary_0_0"));
         OBMENOReadXML readXML = Play("primary.xml", loadTime: 10);
 
         Assert.True(RunUntil(MainMenuLoaded, 1));
-        Assert.Null(readXML.CurrentIDInfo);
+        Assert.Equal("0_0_0_0", readXML.CurrentIDInfo);
         Assert.DoesNotContain("Exception", console.ToString());
     }
 
