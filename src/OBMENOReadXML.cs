@@ -761,30 +761,30 @@ public class OBMENOReadXML : OBMENOMoreGames
 	/// </summary>
 	public static void GetAdDetails()
 	{
-		XmlDocument x = new XmlDocument();
+		XmlDocument xmldoc = new XmlDocument();
 		string xmldata = ((TextAsset)Resources.Load("EditorDetails")).text;
-		x.LoadXml(xmldata);
-		AdIDs.Admob_ID = x.SelectNodes("adsetup/AdmobID")[0].InnerText;
-		AdIDs.AppodealKey = x.SelectNodes("adsetup/AppodealKey")[0].InnerText;
-		AdIDs.XML_Url = x.SelectNodes("adsetup/XmlUrl")[0].InnerText;
-		AdIDs.Backup_XML_Url = x.SelectNodes("adsetup/BackUpXmlUrl")[0].InnerText;
-		AdIDs.Resources_XML_FileName = x.SelectNodes("adsetup/LocalXmlFileName")[0].InnerText;
+		xmldoc.LoadXml(xmldata);
+		AdIDs.Admob_ID = xmldoc.SelectNodes("adsetup/AdmobID")[0].InnerText;
+		AdIDs.AppodealKey = xmldoc.SelectNodes("adsetup/AppodealKey")[0].InnerText;
+		AdIDs.XML_Url = xmldoc.SelectNodes("adsetup/XmlUrl")[0].InnerText;
+		AdIDs.Backup_XML_Url = xmldoc.SelectNodes("adsetup/BackUpXmlUrl")[0].InnerText;
+		AdIDs.Resources_XML_FileName = xmldoc.SelectNodes("adsetup/LocalXmlFileName")[0].InnerText;
 		// int.Parse and bool.Parse throw on empty or malformed text, leaving later AdIDs fields
 		// unchanged.
-		AdIDs.Xml_ID = int.Parse(x.SelectNodes("adsetup/XmlID")[0].InnerText);
-		AdIDs.IsPortraitGame = bool.Parse(x.SelectNodes("adsetup/IsPortraitGame")[0].InnerText);
-		AdIDs.NextLevel = x.SelectNodes("adsetup/NextLevel")[0].InnerText;
-		AdIDs.NextLevelLoadTime = float.Parse(x.SelectNodes("adsetup/LevelLoadTime")[0].InnerText);
-		AdIDs.AdDelayTime = float.Parse(x.SelectNodes("adsetup/AdDelayTime")[0].InnerText);
-		AdIDs.ClientID = x.SelectNodes("adsetup/ClientID")[0].InnerText;
-		AdIDs.LeaderBoardID = x.SelectNodes("adsetup/LeaderBoardID")[0].InnerText;
-		AdIDs.GameUrl = x.SelectNodes("adsetup/MarketLink")[0].InnerText;
-		AdIDs.GameName = x.SelectNodes("adsetup/GameName")[0].InnerText;
-		AdIDs.GameCaption = x.SelectNodes("adsetup/GameCaption")[0].InnerText;
-		AdIDs.IconURL = x.SelectNodes("adsetup/GameIconURL")[0].InnerText;
-		AdIDs.Description = x.SelectNodes("adsetup/GameDescription")[0].InnerText;
-		AdIDs.GamePackageName = x.SelectNodes("adsetup/GamePackageName")[0].InnerText;
-		AdIDs.GoogleIABKey = x.SelectNodes("adsetup/GoogleIABKey")[0].InnerText;
+		AdIDs.Xml_ID = int.Parse(xmldoc.SelectNodes("adsetup/XmlID")[0].InnerText);
+		AdIDs.IsPortraitGame = bool.Parse(xmldoc.SelectNodes("adsetup/IsPortraitGame")[0].InnerText);
+		AdIDs.NextLevel = xmldoc.SelectNodes("adsetup/NextLevel")[0].InnerText;
+		AdIDs.NextLevelLoadTime = float.Parse(xmldoc.SelectNodes("adsetup/LevelLoadTime")[0].InnerText);
+		AdIDs.AdDelayTime = float.Parse(xmldoc.SelectNodes("adsetup/AdDelayTime")[0].InnerText);
+		AdIDs.ClientID = xmldoc.SelectNodes("adsetup/ClientID")[0].InnerText;
+		AdIDs.LeaderBoardID = xmldoc.SelectNodes("adsetup/LeaderBoardID")[0].InnerText;
+		AdIDs.GameUrl = xmldoc.SelectNodes("adsetup/MarketLink")[0].InnerText;
+		AdIDs.GameName = xmldoc.SelectNodes("adsetup/GameName")[0].InnerText;
+		AdIDs.GameCaption = xmldoc.SelectNodes("adsetup/GameCaption")[0].InnerText;
+		AdIDs.IconURL = xmldoc.SelectNodes("adsetup/GameIconURL")[0].InnerText;
+		AdIDs.Description = xmldoc.SelectNodes("adsetup/GameDescription")[0].InnerText;
+		AdIDs.GamePackageName = xmldoc.SelectNodes("adsetup/GamePackageName")[0].InnerText;
+		AdIDs.GoogleIABKey = xmldoc.SelectNodes("adsetup/GoogleIABKey")[0].InnerText;
 		
 	}
 	
